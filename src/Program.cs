@@ -80,7 +80,7 @@ namespace NIC_Test
             bool bTeamNicOnServer = false;
             string sProgramName = Environment.GetCommandLineArgs()[0];
             string sLog = sProgramName + ".txt";
-            string sNIC_current_settings = sProgramName.ToLower().Replace(".exe", "-Current-NIC-settings.txt");
+            string sNIC_current_settings = Path.Combine(Path.GetDirectoryName(sProgramName), Path.GetFileName(sProgramName).ToLower().Replace(".exe", "-Current-NIC-settings.txt"));
             string sCRLF = "\r\n";
 
             string help = " /s:dc;domain;suffix-list Used to set DNS Suffix values e.g. /s:dfw1;intensive.int;replace,intensive.int,dfw.intensive.int,sat.intensive.int,iad.intensive.int,ord.intensive.int,lon.intensive.int,hkg.intensive.int " + NL
@@ -93,7 +93,7 @@ namespace NIC_Test
                 + "/checkmsu:on designates check for MS Updatesc:\\rs-pkgs\\ice\\WindowsUpdate.Complete" + NL
                 + "/checklss:on designates checks for LoginScript start c:\\rs-pkgs\\ice\\go-loginexec.bat.txt" + NL
                 + "/tn:true is used to designate that server is to be teamed" + NL
-                + "/pd:on is used to check for existance of perfectdisk install file and successful install " + NL
+                + "/checkpd:on is used to check for existance of perfectdisk install file and successful install " + NL
                 + "/checkClone:on is used for simple test of clone or not, no other processing done" + NL
                 + "/hwcheck:on is used to check Dell HW healthlog for failure" + NL
                 + "/powerchk:true/false used to designate if ADC should check if the power settings were changed to high performance" + NL
@@ -583,7 +583,7 @@ namespace NIC_Test
 
                             if ((oManObject["DNSDomainSuffixSearchOrder"] == null || sArrayOfDNSds.Length == 0))
                             {
-                                sDNSds = "Not Set";
+                                oNIC.sDNSsuffixList = "Not Set";
 
                             }
                             else
