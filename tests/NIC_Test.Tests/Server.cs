@@ -41,13 +41,14 @@ namespace NIC_Test.Tests
             return "instance of Win32_ComputerSystem { Domain = \"" + sDomain + "\"; Manufacturer = \"" + sManufacturer + "\"; };\n";
         }
 
-        //a connected, ip-enabled NIC and its bindings; sSettings adds to its Win32_NetworkAdapterConfiguration
-        public static string Nic(string sName, string sMac, string sSettings = "TcpipNetbiosOptions = 1;", bool bFilePrintShareAndClient = true, string sDriver = "Ethernet Adapter")
+        //a connected, ip-enabled NIC and its bindings, those named in sDisabled disabled; sSettings adds to
+        //its Win32_NetworkAdapterConfiguration
+        public static string Nic(string sName, string sMac, string sSettings = "TcpipNetbiosOptions = 1;", string sDisabled = "", string sDriver = "Ethernet Adapter")
         {
             string sMof = "instance of Win32_NetworkAdapter { Name = \"" + sDriver + "\"; NetConnectionID = \"" + sName + "\"; MACAddress = \"" + sMac + "\"; NetConnectionStatus = 2; };\n"
                 + "instance of Win32_NetworkAdapterConfiguration { IPEnabled = TRUE; MACAddress = \"" + sMac + "\"; " + sSettings + " };\n";
             foreach (string sComponent in new[] { "ms_tcpip", "ms_tcpip6", "ms_server", "ms_msclient" })
-                sMof += "instance of MSFT_NetAdapterBindingSettingData { Name = \"" + sName + "\"; ComponentID = \"" + sComponent + "\"; Enabled = " + (sComponent.StartsWith("ms_tcpip") || bFilePrintShareAndClient ? "TRUE" : "FALSE") + "; };\n";
+                sMof += "instance of MSFT_NetAdapterBindingSettingData { Name = \"" + sName + "\"; ComponentID = \"" + sComponent + "\"; Enabled = " + (sDisabled.Split(' ').Contains(sComponent) ? "FALSE" : "TRUE") + "; };\n";
             return sMof;
         }
 
