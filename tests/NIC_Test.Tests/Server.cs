@@ -15,6 +15,7 @@ namespace NIC_Test.Tests
     {
         public static string sRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
         public static string sExeFolder = Path.Combine(sRoot, "src/bin/Debug/net48");
+        public static string NL = Environment.NewLine;
 
         public string sFolder = Path.Combine(Path.GetTempPath(), "nic_test-" + Guid.NewGuid().ToString("N"));
         public int iExitCode;
@@ -55,6 +56,30 @@ namespace NIC_Test.Tests
         public void WriteFile(string sWindowsPath, string sText)
         {
             File.WriteAllText(Path.Combine(sFolder, sWindowsPath), sText);
+        }
+
+        //a successful SCOM install five minutes ago, under both spellings that the program uses
+        public void ScomInstalled()
+        {
+            foreach (string sLog in new[] { "C:\\rs-pkgs\\SCOM\\InstallSCOMAgent.log", "c:\\rs-pkgs\\SCOM\\InstallSCOMAgent.log" })
+            {
+                WriteFile(sLog, "SCOM Agent Installer completed successfully");
+                File.SetLastWriteTime(Path.Combine(sFolder, sLog), DateTime.Now.AddMinutes(-5));
+            }
+        }
+
+        //the agent checks in: event 21025 in the server's "Operations Manager" log, which stubs/start keeps in eventlog
+        public void Event21025()
+        {
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(sFolder, "eventlog"));
+            if (!EventLog.SourceExists("Health Service")) EventLog.CreateEventSource("Health Service", "Operations Manager");
+            EventLog.WriteEntry("Health Service", "The health service checked in.", EventLogEntryType.Information, 21025);
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
+        }
+
+        public static string Settings()
+        {
+            return File.ReadAllText(Path.Combine(sExeFolder, "nic_test-Current-NIC-settings.txt"));
         }
 
         //runs the program as the README starts it and gives back what it prints
