@@ -108,10 +108,11 @@ namespace System.Management
             return new ManagementObjectCollection(oFound);
         }
 
-        //a string, or a {…} list of strings, with MOF's backslash escapes
+        //a string with MOF's backslash escapes, and a {…} list of strings
         const string sMofString = @"""(?:\\.|[^""\\])*""";
-        static Regex rxInstance = new Regex(@"instance\s+of\s+(\w+)\s*\{((?:" + sMofString + @"|\{(?:" + sMofString + @"|[^{}""])*\}|[^{}""])*)\}\s*;", RegexOptions.IgnoreCase);
-        static Regex rxProperty = new Regex(@"(\w+)\s*=\s*(" + sMofString + @"|\{(?:" + sMofString + @"|[^{}""])*\}|[^;]*?)\s*;");
+        const string sMofList = @"\{(?:" + sMofString + @"|[^{}""])*\}";
+        static Regex rxInstance = new Regex(@"instance\s+of\s+(\w+)\s*\{((?:" + sMofString + "|" + sMofList + @"|[^{}""])*)\}\s*;", RegexOptions.IgnoreCase);
+        static Regex rxProperty = new Regex(@"(\w+)\s*=\s*(" + sMofString + "|" + sMofList + @"|[^;]*?)\s*;");
         static Regex rxString = new Regex(sMofString);
 
         //instance of Class { Name = "text"; Count = 2; Flag = TRUE; List = {"a", "b"}; };

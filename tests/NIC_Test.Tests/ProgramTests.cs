@@ -50,7 +50,7 @@ namespace NIC_Test.Tests
             //a suffix list without its semicolons fails its check
             Assert.DoesNotContain("change suffix", oServer.Report("/s:dfw1,intensive.int"));
         }
-    
+
         [Fact]
         public void FilePrintShareAndClientOffOnlyWhereEnabled()
         {
@@ -82,7 +82,7 @@ namespace NIC_Test.Tests
             Assert.Contains("NIC binding order will be set to: Public,Private", new Server(Server.Os("Windows Server 2012", 180) + sPrivate + Server.Nic("Public", "00:00:5E:00:53:01")).Report("/domain:intensive.int"));
             Assert.DoesNotContain("NIC binding order", new Server(Server.Quiet(sPrivate)).Report("/domain:intensive.int"));
         }
-    
+
         [Fact]
         public void CloneOnly()
         {
