@@ -1370,11 +1370,13 @@ namespace NIC_Test
 
                     process2.Start();
                     sOutputOfCommand = process2.StandardOutput.ReadToEnd();
+                    process2.WaitForExit();
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine("{0} Exception caught.", e);
                 }
+                process2.Dispose();
 
 
             }
