@@ -36,7 +36,7 @@ namespace NIC_Test
             string sCalculatedRegDNSsetting = "false";
             string sCalculatedDomainValue = "";
             bool bDomainNameSpecified = false;
-            string sCore_domain = "";
+            string sDomainOnServer = "";
             bool bDomainSpecifiedIsActuallyPartOf = false;
 
             //SQL inventory
@@ -76,7 +76,7 @@ namespace NIC_Test
             bool bHasDAS = false;
             bool bHasSAN = false;
             bool bWin2012server = false;
-            bool bServerHasTeamNic = false;
+            bool bServerToBeTeamed = false;
             bool bTeamNicOnServer = false;
             string sProgramName = Environment.GetCommandLineArgs()[0];
             string sLog = sProgramName + ".txt";
@@ -111,7 +111,7 @@ namespace NIC_Test
 
             //MBU
             bool bMBUskued = false;
-            string sFINALSKUONSERVER = "cvd";
+            string sMBUprocessName = "cvd";
             string sMBUreinstallMessage = "MBU software will be installed manually; a ticket has been created for the MBU team.";
             string sMBUbadInstallFlag = "[mbu-bad-install]";
             bool bMBUreinstallRequired = false;
@@ -175,9 +175,9 @@ namespace NIC_Test
             if (GetOSFriendlyName().Contains("2012")) bWin2012server = true;
 
             //find out what domain we are in
-            sCore_domain = DomainOnServer(sDomainFailMsg);
+            sDomainOnServer = DomainOnServer(sDomainFailMsg);
 
-            if (sCore_domain.Contains(sDomainFailMsg)) bDomainSpecifiedIsActuallyPartOf = false;
+            if (sDomainOnServer.Contains(sDomainFailMsg)) bDomainSpecifiedIsActuallyPartOf = false;
             else bDomainSpecifiedIsActuallyPartOf = true;
 
             //compose the local string to the probe pkg file
@@ -326,7 +326,7 @@ namespace NIC_Test
                 //Server is to be teamed ==true
                 if (curArg.Contains("/tn:true"))
                 {
-                    bServerHasTeamNic = true;
+                    bServerToBeTeamed = true;
                 }
 
                 //no touch process
@@ -455,7 +455,7 @@ namespace NIC_Test
             WriteToLog(sLog, "NIC-Calculated-DNS-SuffixList:\t" + sCalculatedDNSsuffixList);
             WriteToLog(sLog, "NIC-Calculated-DNS-ServerList:\t" + sCalculatedDNSserverList);
             WriteToLog(sLog, "NIC-RegDNSsetting:\t\t" + sCalculatedRegDNSsetting);
-            WriteToLog(sLog, "Server is to be teamed:\t\t" + bServerHasTeamNic);
+            WriteToLog(sLog, "Server is to be teamed:\t\t" + bServerToBeTeamed);
             WriteToLog(sLog, "Domain passed:\t\t\t" + sCalculatedDomainValue);
             WriteToLog(sLog, "Running from ADC:\t\t" + bADC.ToString());
             WriteToLog(sLog, "SQL sku:\t\t\t\t" + sSQLskuString);
@@ -481,7 +481,7 @@ namespace NIC_Test
             WriteToLog(sLog, "bHWhealthCheck:\t\t\t" + bValidateHWWithLogFile);
             WriteToLog(sLog, "bPowerCheck:\t\t\t" + bCheckPowerSettingLog);
 
-            if (bDomainSpecifiedIsActuallyPartOf) WriteToLog(sLog, "Domain on server:\t\t" + sCore_domain);
+            if (bDomainSpecifiedIsActuallyPartOf) WriteToLog(sLog, "Domain on server:\t\t" + sDomainOnServer);
             else WriteToLog(sLog, "Domain on server:\t\t could not be determined");
             WriteToLog(sLog, "bCheckCloneOnly:\t\t\t" + bCheckCloneOnly);
 
@@ -720,7 +720,7 @@ namespace NIC_Test
             }
 
             //determine whether the NIC team needs to be created
-            if (bServerHasTeamNic)
+            if (bServerToBeTeamed)
             {
                 if (bTeamNicOnServer)
                 {
@@ -741,9 +741,9 @@ namespace NIC_Test
             //handle when a domain is passed in 
             if (bDomainNameSpecified && bDomainSpecifiedIsActuallyPartOf)
             {
-                if (CompareTwoStrings(sCore_domain, sCalculatedDomainValue)) { }
+                if (CompareTwoStrings(sDomainOnServer, sCalculatedDomainValue)) { }
                 else
-                { sChangeReport = sChangeReport + NL + "Domain will be set to " + sCalculatedDomainValue + " currently domain is " + sCore_domain; }
+                { sChangeReport = sChangeReport + NL + "Domain will be set to " + sCalculatedDomainValue + " currently domain is " + sDomainOnServer; }
             }
             //handle where a domain was not passed in 
             else
@@ -901,7 +901,7 @@ namespace NIC_Test
             }
 
             //MBU needs to be installed manually
-            if ((bMBUskued && !CheckProcess(sFINALSKUONSERVER, sLog)) || bMBUreinstallRequired)
+            if ((bMBUskued && !CheckProcess(sMBUprocessName, sLog)) || bMBUreinstallRequired)
             {
                 sChangeReport = sChangeReport + NL + sMBUreinstallMessage;
             }
@@ -1043,14 +1043,14 @@ namespace NIC_Test
                 // at least three parts; extra parts are ignored.
                 string[] sArray = sInputString.Split(';');
 
-                string sVarDomain = sArray[0];
-                string sVardnsList = sArray[1];
+                string sVarDataCenter = sArray[0];
+                string sVarDomain = sArray[1];
                 string sVarDNSsuffixList = sArray[2];
 
                 // The first three characters of the data-center code form the site suffix, e.g.
                 // "dfw1" gives "dfw.intensive.int". A code shorter than three characters throws
                 // here.
-                string sVarDomainUsedToReplaceProvisioningValue = sVarDomain.Substring(0, 3) + ".intensive.int";
+                string sVarDomainUsedToReplaceProvisioningValue = sVarDataCenter.Substring(0, 3) + ".intensive.int";
 
                 // Removing the site suffix first and then swapping "replace" for it puts the site
                 // suffix at the front exactly once, e.g. "replace,intensive.int,dfw.intensive.int"
@@ -1065,13 +1065,13 @@ namespace NIC_Test
 
                 // An intensive or workgroup domain is already covered by the list, so only other
                 // domains are prepended as the first suffix.
-                if (sVardnsList.ToLower().Contains("intensive.int") ||
-                    sVardnsList.ToLower().Contains("workgroup.intensive.int") ||
-                    sVardnsList.ToLower().Contains("workgroup.managed.int"))
+                if (sVarDomain.ToLower().Contains("intensive.int") ||
+                    sVarDomain.ToLower().Contains("workgroup.intensive.int") ||
+                    sVarDomain.ToLower().Contains("workgroup.managed.int"))
                 { /*do nothing*/ }
                 else
                 //push the environment domain onto the list 
-                { sVarDNSsuffixList = sVardnsList + "," + sVarDNSsuffixList; }
+                { sVarDNSsuffixList = sVarDomain + "," + sVarDNSsuffixList; }
 
                 return sVarDNSsuffixList;
 
@@ -1475,7 +1475,7 @@ namespace NIC_Test
             //Reset Date Variables 
             System.DateTime dtLatest21025 = System.DateTime.ParseExact("1900010100:00:03", "yyyyMMddHH:mm:ss", System.Globalization.DateTimeFormatInfo.InvariantInfo);
             System.DateTime dtLatestSCOMInstallFileTimestamp = dtLatest21025;
-            System.DateTime dtLatestSCOMInstallFileTimestamp2 = dtLatest21025;
+            System.DateTime dtSentinel = dtLatest21025;
 
             //reset Variables 
             string sFile = "c:\\rs-pkgs\\SCOM\\InstallSCOMAgent.log"; 
@@ -1496,7 +1496,7 @@ namespace NIC_Test
                     {
                         // The date starts at a sentinel value, so the first 21025 event found
                         // always replaces it; later events replace it only when they are newer.
-                        if (dtLatest21025 == dtLatestSCOMInstallFileTimestamp2)
+                        if (dtLatest21025 == dtSentinel)
                         {
                             dtLatest21025 = evt.TimeWritten;
                             bOut = true;
@@ -1631,27 +1631,27 @@ namespace NIC_Test
 
         //evaulate for high performance content in file the parameters indicate 
 
-        public static bool CheckPowerSettingHighPerformance(string sLog, string sFlag, string sErorLog)
+        public static bool CheckPowerSettingHighPerformance(string sPowerLogFile, string sFlag, string sLog)
         {
             bool bOut = false;
             string sWkArea = "";
 
-            if (!File.Exists(sLog))
+            if (!File.Exists(sPowerLogFile))
             {
                 bOut = false;
-                WriteToLog(sErorLog, "File " + sLog + " was not found");
+                WriteToLog(sLog, "File " + sPowerLogFile + " was not found");
 
             }
             else
             {
                 try
                 {
-                    sWkArea = File.ReadAllText(sLog);
+                    sWkArea = File.ReadAllText(sPowerLogFile);
                 }
 
                 catch (Exception ex)
                 {
-                    WriteToLog(sErorLog, "An Exception occurred when reading " + sLog + " the error was: " + ex.ToString());
+                    WriteToLog(sLog, "An Exception occurred when reading " + sPowerLogFile + " the error was: " + ex.ToString());
                 }
 
                 // A read failure leaves the text empty, so it is counted as the flag not being
@@ -1659,12 +1659,12 @@ namespace NIC_Test
                 if (sWkArea.ToLower().Contains(sFlag.ToLower()))
                 {
                     bOut = true;
-                    WriteToLog(sErorLog, "Read " + sLog + " found: *" + sFlag + "*");
+                    WriteToLog(sLog, "Read " + sPowerLogFile + " found: *" + sFlag + "*");
                 }
                 else
                 {
                     bOut = false;
-                    WriteToLog(sErorLog, "Read " + sLog + " did NOT found: *" + sFlag + "*");
+                    WriteToLog(sLog, "Read " + sPowerLogFile + " did NOT found: *" + sFlag + "*");
                 }
 
             }
