@@ -49,10 +49,10 @@ namespace NIC_Test
             //MS updates and login script
             string sMSUpdatesStatusFile = "c:\\rs-pkgs\\ice\\WindowsUpdate.Complete";
             bool bMSUCheck = false;
-            string sError1 = " Windows Updates did not complete.   Please apply manually.  Blocker logged in c:\\rs-pkgs\\ice\\wupdate.vbs.txt, c:\\rs-pkgs\\ice\\wupdate_updateautologin.txt";
+            string sErrorMSUpdates = " Windows Updates did not complete.   Please apply manually.  Blocker logged in c:\\rs-pkgs\\ice\\wupdate.vbs.txt, c:\\rs-pkgs\\ice\\wupdate_updateautologin.txt";
             string sLoginScriptLogFile = "c:\\rs-pkgs\\ice\\go-loginexec.bat.txt";
             bool bLoginScriptCheck = false;
-            string sError2 = "Please log in to server so script c:\\rs-pkgs\\ice\\go-loginexec.bat runs. Script runs at logon and creates c:\\rs-pkgs\\ice\\go-loginexec.bat.txt when it starts. Check for text file to confirm script ran successfully.";
+            string sErrorLoginScript = "Please log in to server so script c:\\rs-pkgs\\ice\\go-loginexec.bat runs. Script runs at logon and creates c:\\rs-pkgs\\ice\\go-loginexec.bat.txt when it starts. Check for text file to confirm script ran successfully.";
 
             //Nimbus
             string sNimbusCommentMangedSL = "This is a managed service level server, Nimbus will be installed";
@@ -764,13 +764,13 @@ namespace NIC_Test
             //check for MSU install  validate that the update has at least been started
             if (bMSUCheck)
             {
-                if (!File.Exists(sMSUpdatesStatusFile)) sChangeReport = sChangeReport + NL + sError1;
+                if (!File.Exists(sMSUpdatesStatusFile)) sChangeReport = sChangeReport + NL + sErrorMSUpdates;
             }
 
             //validate login scripting create it's log 
             if (bLoginScriptCheck)
             {
-                if (!File.Exists(sLoginScriptLogFile)) sChangeReport = sChangeReport + NL + sError2;
+                if (!File.Exists(sLoginScriptLogFile)) sChangeReport = sChangeReport + NL + sErrorLoginScript;
             }
             
                 
@@ -997,20 +997,20 @@ namespace NIC_Test
 
         
         //this function is for those situations where it does not matter if the file does or doesn't exist, it returns the command prompt output
-        public static string runCmdNoFileCheck(string sCmd1, string sArguments)
+        public static string runCmdNoFileCheck(string sCmd, string sArguments)
         {
             //variable declaration and constructor 
-            Process process2 = new Process();
-            process2.StartInfo.UseShellExecute = false;
-            process2.StartInfo.RedirectStandardOutput = true;
-            process2.StartInfo.FileName = sCmd1;
-            process2.StartInfo.Arguments = sArguments;
+            Process oProcess = new Process();
+            oProcess.StartInfo.UseShellExecute = false;
+            oProcess.StartInfo.RedirectStandardOutput = true;
+            oProcess.StartInfo.FileName = sCmd;
+            oProcess.StartInfo.Arguments = sArguments;
 
             // actually do the  work here 
             try
             {
 
-                process2.Start();
+                oProcess.Start();
             }
             catch (Exception e)
             {
@@ -1020,7 +1020,7 @@ namespace NIC_Test
 
             // Output is read to the end before returning, so this waits for the command to close
             // its stdout.
-            return process2.StandardOutput.ReadToEnd();
+            return oProcess.StandardOutput.ReadToEnd();
 
         }
 
@@ -1325,12 +1325,12 @@ namespace NIC_Test
             }
 
             //write it out , this has to be done from scratch everytime
-            StreamWriter SW2 = new StreamWriter(sFileName, true);
+            StreamWriter SW = new StreamWriter(sFileName, true);
             try
             {
-                SW2.WriteLine(sInputText);
+                SW.WriteLine(sInputText);
 
-                SW2.Close();
+                SW.Close();
             }
             catch (Exception e)
             {
@@ -1348,41 +1348,41 @@ namespace NIC_Test
         /// Runs an executable only when the file exists; a missing file gives a FAIL header string
         /// instead, and an exception on start gives "0".
         /// </summary>
-        public static string runCmd(string sCmd1, string sArguments)
+        public static string runCmd(string sCmd, string sArguments)
         {
             string sOutputOfCommand = "0";
             string sCouldNotFindErrorHeader = "FAIL COULD-NOT-FIND-EXE ";
             //determine if the file exists before attempting to evaluate it (avoids exceptions)
-            if (File.Exists(sCmd1))
+            if (File.Exists(sCmd))
             {
 
                 //variable declaration and constructor 
-                Process process2 = new Process();
+                Process oProcess = new Process();
 
-                process2.StartInfo.UseShellExecute = false;
-                process2.StartInfo.RedirectStandardOutput = true;
-                process2.StartInfo.FileName = sCmd1;
-                process2.StartInfo.Arguments = sArguments;
+                oProcess.StartInfo.UseShellExecute = false;
+                oProcess.StartInfo.RedirectStandardOutput = true;
+                oProcess.StartInfo.FileName = sCmd;
+                oProcess.StartInfo.Arguments = sArguments;
 
                 // actually do the  work here 
                 try
                 {
 
-                    process2.Start();
-                    sOutputOfCommand = process2.StandardOutput.ReadToEnd();
-                    process2.WaitForExit();
+                    oProcess.Start();
+                    sOutputOfCommand = oProcess.StandardOutput.ReadToEnd();
+                    oProcess.WaitForExit();
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine("{0} Exception caught.", e);
                 }
-                process2.Dispose();
+                oProcess.Dispose();
 
 
             }
             else
             {
-                sOutputOfCommand = sCouldNotFindErrorHeader + sCmd1 + " will execute next cmd (if any).";
+                sOutputOfCommand = sCouldNotFindErrorHeader + sCmd + " will execute next cmd (if any).";
             }
             return sOutputOfCommand;
 
