@@ -200,11 +200,11 @@ namespace NIC_Test
             }
 
             //determine what arguments have been passed in
-            if (args.Length == 1 && args[0].ToString().ToLower().Contains("/mbu:"))
+            if (args.Length == 1 && args[0].ToLower().Contains("/mbu:"))
             {
                 Console.WriteLine(sRBAstartSuccess);
                 Console.WriteLine(sRBADataStart);
-                if (args[0].ToString().ToLower().Contains("/mbu:true")) Console.WriteLine(sMBUcomplete);
+                if (args[0].ToLower().Contains("/mbu:true")) Console.WriteLine(sMBUcomplete);
                 else Console.WriteLine(sMBUnoComplete);
                 Console.WriteLine(sRBADataEnd);
                 if (Debugger.IsAttached) Console.ReadLine();
@@ -457,7 +457,7 @@ namespace NIC_Test
             WriteToLog(sLog, "NIC-RegDNSsetting:\t\t" + sCalculatedRegDNSsetting);
             WriteToLog(sLog, "Server is to be teamed:\t\t" + bServerToBeTeamed);
             WriteToLog(sLog, "Domain passed:\t\t\t" + sCalculatedDomainValue);
-            WriteToLog(sLog, "Running from ADC:\t\t" + bADC.ToString());
+            WriteToLog(sLog, "Running from ADC:\t\t" + bADC);
             WriteToLog(sLog, "SQL sku:\t\t\t\t" + sSQLskuString);
             WriteToLog(sLog, "SQL sku validated:\t\t" + bSQLInServer);
             WriteToLog(sLog, "IntensiveServiceLevel:\t\t" + bIntensiveServiceLevel);
@@ -637,7 +637,7 @@ namespace NIC_Test
                                 Console.WriteLine("FPS:\t\t {0}", oNIC.sFPS);
                                 Console.WriteLine("MC:\t\t {0}", oNIC.sMC);
                                 Console.WriteLine("HasTeamNIC:\t{0}", oNICsOnServer.bServerHasTeamNic);
-                                Console.WriteLine("\r\n");
+                                Console.WriteLine(NL);
                             }
 
                             // a multifunction card is evaluated more than once, remove the entries that already appeared in the report
@@ -702,8 +702,8 @@ namespace NIC_Test
 
             string sOutputConcatNICbindingOrderCurrent = DetermineCurrentNICbindingOrder();
 
-            if (oNICsOnServer.sBindingListInDesiredOrder.ToString().ToLower().Contains(sOutputConcatNICbindingOrderCurrent.ToLower()) ||
-                sOutputConcatNICbindingOrderCurrent.ToLower().Contains(oNICsOnServer.sBindingListInDesiredOrder.ToString().ToLower()) ||
+            if (oNICsOnServer.sBindingListInDesiredOrder.ToLower().Contains(sOutputConcatNICbindingOrderCurrent.ToLower()) ||
+                sOutputConcatNICbindingOrderCurrent.ToLower().Contains(oNICsOnServer.sBindingListInDesiredOrder.ToLower()) ||
                 sOutputConcatNICbindingOrderCurrent.ToLower().StartsWith("public")
 
                 ) // works when the value is bigger than the other - need both for some reason
@@ -897,7 +897,7 @@ namespace NIC_Test
             {
                 //if this is an intensive server report the failure even if other failures are reported
                 if (bIntensiveServiceLevel && sChangeReport.Contains(sSQLFailIndictor))
-                    WriteToLog(sLog, "Intensive Server with SQL Error but other errors also , len=" + sChangeReport.Length.ToString());
+                    WriteToLog(sLog, "Intensive Server with SQL Error but other errors also , len=" + sChangeReport.Length);
             }
 
             //MBU needs to be installed manually
@@ -982,7 +982,7 @@ namespace NIC_Test
                 result = os["Caption"].ToString();
                 break;
             }
-            return result.ToString();
+            return result;
         }
 
 
@@ -1086,7 +1086,7 @@ namespace NIC_Test
         {
             bool bDNSserversProvided = false;
 
-            if (sDNSservers.ToString().Replace(";", "").Length == 0) { bDNSserversProvided = false; }
+            if (sDNSservers.Replace(";", "").Length == 0) { bDNSserversProvided = false; }
             else { bDNSserversProvided = true; }
 
             return bDNSserversProvided;
@@ -1108,8 +1108,7 @@ namespace NIC_Test
             // Quotes in the NIC name are escaped with a backslash and the name is wrapped in
             // quotes, so a name with spaces is passed as one argument. Spaces are removed and the
             // text lowercased so lookups like "enabled:ms_server" match.
-            string sOut = runCmd("C:\\rs-pkgs\\ice\\nvspbind64.exe", " \"" + sNicName.Replace("\"", "\\\"") + "\"").Replace(" ", "").ToLower();
-            return sOut;
+            return runCmd("C:\\rs-pkgs\\ice\\nvspbind64.exe", " \"" + sNicName.Replace("\"", "\\\"") + "\"").Replace(" ", "").ToLower();
 
         }
 
@@ -1201,11 +1200,10 @@ namespace NIC_Test
 
             sWorkArea = runCmd(sCommandStringNicBindOrder, sArgumentString);
 
-            string sInputString = sWorkArea;
             string[] sStringArray;
             // nvspbind output is split on CR only, so each part still begins with the LF from the
             // line before it.
-            sStringArray = sInputString.Split('\r');
+            sStringArray = sWorkArea.Split('\r');
 
             for (int i = 0; i < sStringArray.Length; i++)
             {
@@ -1239,12 +1237,11 @@ namespace NIC_Test
         //remove duplicate strings from report its designed to be run per string (per MAC usually)
         public static string CleanNICreportRemoveDuplicateEntries(string sIn, string sMac)
         {
-            string sInputString = sIn;
             string[] sStringArray;
             string sOut = "";
             // Entries are split on CR; parts of one character or less, the leftover LF pieces, are
             // dropped and every kept line gets its own CRLF again.
-            sStringArray = sInputString.Split('\r');
+            sStringArray = sIn.Split('\r');
             for (int i = 0; i < sStringArray.Length; i++)
 
                 if ((!sStringArray[i].Contains(sMac)) && (sStringArray[i].Length > 1))
@@ -1256,10 +1253,9 @@ namespace NIC_Test
         //use to remove the macs from the report when necessary
         public static string CleanNICreportRemoveMACs(string sIn)
         {
-            string sInputString = sIn;
             string[] sStringArray;
             string sOut = "";
-            sStringArray = sInputString.Split('\r');
+            sStringArray = sIn.Split('\r');
 
             // An empty report stays empty, so the "report is empty" checks that come later still
             // work.
@@ -1614,9 +1610,8 @@ namespace NIC_Test
 
 
             //Get DateTime object from WMI string.
-            System.DateTime dateTime = new System.DateTime();
             // WMI gives LastBootUpTime in DMTF format, which this converts to local time.
-            dateTime = System.Management.ManagementDateTimeConverter.ToDateTime(sOut);
+            System.DateTime dateTime = System.Management.ManagementDateTimeConverter.ToDateTime(sOut);
             System.TimeSpan uptime = System.DateTime.Now - dateTime;
 
             sOut = "LastBoot: " + dateTime.ToString("MM.dd.yyyy HH:mm") + " UpMins: " + (int)uptime.TotalMinutes;
